@@ -88,6 +88,9 @@ namespace Fenbera.Applications.DrawAnywhere {
 				new CommandBinding(DrawAnywhereCommands.Previous,
 					(x, ex) => this.Previous()),
 
+				new CommandBinding(DrawAnywhereCommands.New,
+					(x, ex) => this.New()),
+
 				new CommandBinding(DrawAnywhereCommands.DeleteOrUndo,
 					(bsender, be) => this.DeleteOrUndo()),
 

@@ -47,10 +47,12 @@ namespace Fenbera.Applications.DrawAnywhere.StrokeFits {
             // Inflate grows each side, so the outer rect gains diff plus twice the pen size in
             // each dimension, letting the stroke's thickness stay inside.
             outsideellipse.Inflate(stroke.DrawingAttributes.Width, stroke.DrawingAttributes.Height); // take into account width of stroke
+            // A stroke too thin or small to leave room for the inner ellipse is no ellipse: the
+            // shrunk rect would be empty, and Inflate or EllipseGeometry throw on an empty rect.
+            if (rect.Width <= diff + 2 * stroke.DrawingAttributes.Width || rect.Height <= diff + 2 * stroke.DrawingAttributes.Height)
+                return 0;
             Rect insideellipse = new Rect(rect.TopLeft, rect.Size);
             insideellipse.Inflate(-diff / 2, -diff / 2);
-            // Shrinking a small rect past zero size leaves it empty, so the inner ellipse
-            // disappears and the inner test passes trivially for tiny strokes.
             insideellipse.Inflate(-stroke.DrawingAttributes.Width, -stroke.DrawingAttributes.Height); // take into account width of stroke
             EllipseGeometry outerEllipse = new EllipseGeometry(outsideellipse);
             EllipseGeometry innerEllipse = new EllipseGeometry(insideellipse);
