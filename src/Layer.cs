@@ -68,7 +68,10 @@ namespace Fenbera.Applications.DrawAnywhere {
         /// Selects every stroke of the layer.
         /// </summary>
         public void SelectAll() {
-            this.InkCanvasExt.Select(this.InkCanvasExt.Strokes);
+            // Select switches to Select mode; with no stroke the selection would stay empty, and
+            // no SelectionChanged would bring the layer back to Ink mode.
+            if (this.InkCanvasExt.Strokes.Count > 0)
+                this.InkCanvasExt.Select(this.InkCanvasExt.Strokes);
         }
 
         /// <summary>
