@@ -100,9 +100,10 @@ namespace Fenbera.Applications.DrawAnywhere {
         /// empty one.
         /// </summary>
         public StrokeCollection GetSelectedOrLastStrokes() {
+            // InkCanvas.GetSelectedStrokes already hands out a collection of its own.
             StrokeCollection selectedStrokes = this.GetSelectedStrokes();
             if (selectedStrokes.Count > 0)
-                return new StrokeCollection(selectedStrokes);
+                return selectedStrokes;
             if (this.InkCanvasExt.Strokes.Count > 0)
                 return new StrokeCollection { this.InkCanvasExt.Strokes.Last() };
             return new StrokeCollection();
