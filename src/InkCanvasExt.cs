@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
+using System.Windows.Input;
 using System.Windows.Media;
 
 namespace Fenbera.Applications.DrawAnywhere {
@@ -35,6 +36,11 @@ namespace Fenbera.Applications.DrawAnywhere {
             // Background behind it.
             this.Background = Brushes.Transparent;
             this.Strokes.StrokesChanged += this.Strokes_StrokesChanged;
+            // InkCanvas's class bindings would take these keys and mark them handled even when
+            // its commands cannot run; NotACommand lets them go on to the canvas and the window.
+            this.InputBindings.Add(new KeyBinding(ApplicationCommands.NotACommand, Key.A, ModifierKeys.Control));
+            this.InputBindings.Add(new KeyBinding(ApplicationCommands.NotACommand, Key.Delete, ModifierKeys.None));
+            this.InputBindings.Add(new KeyBinding(ApplicationCommands.NotACommand, Key.Escape, ModifierKeys.None));
         }
         #endregion
         #region Public methods

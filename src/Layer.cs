@@ -115,6 +115,8 @@ namespace Fenbera.Applications.DrawAnywhere {
         public void DeleteSelecteds() {
             StrokeCollection strokes = this.GetSelectedStrokes();
             var elements = this.GetSelectedElements().ToList();
+            // A removed widget may hold the keyboard focus, which would then leave the canvas.
+            this.InkCanvasExt.Focus();
             // Leaving Select mode clears the selection and raises SelectionChanged; removing
             // selected elements alone would not.
             this.InkCanvasExt.EditingMode = InkCanvasEditingMode.Ink;
