@@ -113,8 +113,9 @@ namespace Fenbera.Applications.DrawAnywhere.StrokeFits {
 
             }
             // n*Sxx - (Sx)^2; zero when all X values match. Example: X = 0, 1, 2 gives 3*5 - 9 =
-            // 6.
-            ssxx = (Data.Length * sumSquare) - (meanX * meanX);
+            // 6. Rounding leaves a tiny remainder for a shared fractional X, so that case is set
+            // to zero outright.
+            ssxx = Data.All(p => p.X == Data[0].X) ? 0.0 : (Data.Length * sumSquare) - (meanX * meanX);
             LinearRegressionResult ls = new LinearRegressionResult();
             ls.Intercept = ((meanY * sumSquare) - (sumOfProduct * meanX)) / ssxx;
             ls.Slope = ((Data.Length * sumOfProduct) - (meanY * meanX)) / ssxx;
