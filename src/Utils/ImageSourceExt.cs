@@ -17,8 +17,12 @@ namespace Fenbera.Applications.DrawAnywhere.Utils
 
             if (res == null) throw new System.ArgumentException(string.Format("The supplied image source '{0}' could not be resolved.", imageSource));
             
-            var s = new System.Drawing.Icon(res.Stream);
-            return s;
+            // The icon copies the stream's bytes, so the stream is closed once it is made.
+            using (var stream = res.Stream)
+            {
+                var s = new System.Drawing.Icon(stream);
+                return s;
+            }
         }
     }
 }
