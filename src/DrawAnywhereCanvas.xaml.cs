@@ -66,6 +66,9 @@ namespace Fenbera.Applications.DrawAnywhere {
         /// Loaded has run.
         /// </summary>
         private void DrawAnywhereCanvas_Loaded(object sender, RoutedEventArgs e) {
+            // A second Loaded, such as one after re-parenting, keeps the layers, thumbnails and
+            // command bindings that the first one set up.
+            if (this.Layers != null) return;
             this.Layers = new Layers { OwnerDrawAnywhereCanvas = this };
             
             List<CommandBinding> CommandBindings = new List<CommandBinding>{
@@ -117,11 +120,11 @@ namespace Fenbera.Applications.DrawAnywhere {
 
 				new CommandBinding(DrawAnywhereCommands.GoTo,
 					(x, ex) => { try{
-					// A null or non-numeric parameter makes int.Parse throw an
-					// ArgumentNullException or a FormatException, and the catch below does not
-					// handle either. The parameter is zero-based, while the status text counts
-					// from one, so "2" shows "Layer 3.".
-					int LayerNo = int.Parse(ex.Parameter as string);
+					// A missing or non-numeric parameter leaves the current layer as it is. The
+					// parameter is zero-based, while the status text counts from one, so "2"
+					// shows "Layer 3.".
+					int LayerNo;
+					if (!int.TryParse(ex.Parameter as string, out LayerNo)) return;
 						this.Layers.GoTo(LayerNo);
 						this.ShowStatusBarText(String.Format("Layer {0}.", LayerNo+1));
 					} catch (ArgumentOutOfRangeException) {
@@ -373,13 +376,13 @@ namespace Fenbera.Applications.DrawAnywhere {
         /// Cycles the background color of the current layer's selected objects.
         /// </summary>
         public void CycleBackgroundColor() {
-            var selectedElements = this.CurrentLayer.GetSelectedElements();
+            // Selected elements that are not Widgets are left unchanged.
+            var selectedElements = this.CurrentLayer.GetSelectedElements().OfType<Widgets.Widget>().ToList();
             if (selectedElements.Count == 0) return;
-            // The next colour comes from the first selected element, so a mixed selection ends up
-            // with one shared colour. If that element is not a Widget, the "as" cast yields null
-            // and dereferencing it throws.
-            Color nextBackgroundColor = this.BackgroundColorCollection.GetNextOrFirst((selectedElements[0] as Widgets.Widget).BackgroundColor);
-            foreach (Widgets.Widget widget in this.CurrentLayer.GetSelectedElements())
+            // The next colour comes from the first selected widget, so a mixed selection ends up
+            // with one shared colour.
+            Color nextBackgroundColor = this.BackgroundColorCollection.GetNextOrFirst(selectedElements[0].BackgroundColor);
+            foreach (Widgets.Widget widget in selectedElements)
                 widget.BackgroundColor = nextBackgroundColor;
         }
         /// <summary>
@@ -388,8 +391,12 @@ namespace Fenbera.Applications.DrawAnywhere {
         public void CycleForegroundColor() {
             // The pen colour is the reference point, so strokes and widgets get the colour that
             // follows the pen's colour, not their own. For example, if the pen is at entry 2,
-            // everything selected gets entry 3.
-            Color nextColor = this.ForegroundColorCollection.GetNextOrFirst(this.CurrentDrawingAttributes.Color);
+            // everything selected gets entry 3. A highlighter keeps its colour, so with one as the
+            // current pen the first other pen is the reference.
+            DrawingAttributes referencePen = this.CurrentDrawingAttributes.IsHighlighter
+                ? this.DrawingAtrributesCollection.FirstOrDefault(drAttrs => !drAttrs.IsHighlighter) ?? this.CurrentDrawingAttributes
+                : this.CurrentDrawingAttributes;
+            Color nextColor = this.ForegroundColorCollection.GetNextOrFirst(referencePen.Color);
             switchPenColor(nextColor);
             foreach (Stroke stroke in this.CurrentLayer.GetSelectedStrokes())
                 stroke.DrawingAttributes.Color = nextColor;
