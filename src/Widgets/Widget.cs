@@ -388,7 +388,7 @@ namespace Fenbera.Applications.DrawAnywhere.Widgets
             
         }
         #endregion
-        #region IClonable
+        #region ICloneable
         /// <summary>
         /// Deep copy by a full XML round trip. OwnerLayer is not written, so the copy has none, and
         /// it raises LoadedFromFile when it is loaded.

@@ -4,7 +4,7 @@ using System.Windows;
 
 namespace Fenbera.Applications.DrawAnywhere
 {
-    public static class DrawinContextExt
+    public static class DrawingContextExt
     {
         /// <summary>
         /// Draws the text with its top left corner at the point, in the system's message font.
