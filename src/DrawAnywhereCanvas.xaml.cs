@@ -42,7 +42,7 @@ namespace Fenbera.Applications.DrawAnywhere {
         /// Holds the internal canvas drawing preferences
         /// </summary>
         private DrawingAttributes currentDrawingAttributes;
-        private DrawingAttributesCollection DrawingAtrributesCollection;
+        private DrawingAttributesCollection DrawingAttributesCollection;
         private ColorCollection ForegroundColorCollection;
         private ColorCollection BackgroundColorCollection;
         private ColorCollection LayerBackgroundColorCollection;
@@ -144,8 +144,8 @@ namespace Fenbera.Applications.DrawAnywhere {
 
             // Each collection is looked up only if it is still null, so a second Loaded event,
             // such as one after re-parenting, does not repeat the resource lookups.
-            if (this.DrawingAtrributesCollection == null)
-                this.DrawingAtrributesCollection = (DrawingAttributesCollection)this.FindResource("Pens");
+            if (this.DrawingAttributesCollection == null)
+                this.DrawingAttributesCollection = (DrawingAttributesCollection)this.FindResource("Pens");
             if (this.ForegroundColorCollection == null)
                 this.ForegroundColorCollection = (ColorCollection)this.FindResource("ForegroundColors");
             if (this.BackgroundColorCollection == null)
@@ -154,7 +154,7 @@ namespace Fenbera.Applications.DrawAnywhere {
                 this.LayerBackgroundColorCollection = (ColorCollection)this.FindResource("LayerBackgroundColors");
 
             // set the current DrawingAttributes from the first element
-            this.CurrentDrawingAttributes = this.DrawingAtrributesCollection.ElementAt(0);
+            this.CurrentDrawingAttributes = this.DrawingAttributesCollection.ElementAt(0);
             // At least one layer must exist before any command runs, since CurrentLayer, Next()
             // and the colour cycling methods all dereference it. CurrentDrawingAttributes must
             // already be set because New() passes it to the Layer.
@@ -343,7 +343,7 @@ namespace Fenbera.Applications.DrawAnywhere {
         /// Switches all drawing attributes' colors to specified color.
         /// </summary>
         private void switchPenColor(Color color) {
-            foreach (DrawingAttributes drAttrs in DrawingAtrributesCollection) {
+            foreach (DrawingAttributes drAttrs in DrawingAttributesCollection) {
                 // Highlighter pens keep their own colour when the colour is cycled.
                 if (drAttrs.IsHighlighter) continue; // highlighter always pure yellow
                 drAttrs.Color = color; // set new color
@@ -394,7 +394,7 @@ namespace Fenbera.Applications.DrawAnywhere {
             // everything selected gets entry 3. A highlighter keeps its colour, so with one as the
             // current pen the first other pen is the reference.
             DrawingAttributes referencePen = this.CurrentDrawingAttributes.IsHighlighter
-                ? this.DrawingAtrributesCollection.FirstOrDefault(drAttrs => !drAttrs.IsHighlighter) ?? this.CurrentDrawingAttributes
+                ? this.DrawingAttributesCollection.FirstOrDefault(drAttrs => !drAttrs.IsHighlighter) ?? this.CurrentDrawingAttributes
                 : this.CurrentDrawingAttributes;
             Color nextColor = this.ForegroundColorCollection.GetNextOrFirst(referencePen.Color);
             switchPenColor(nextColor);
@@ -411,7 +411,7 @@ namespace Fenbera.Applications.DrawAnywhere {
         public void NextPen() {
             try {
                 // A pen that is not in the collection leaves the current pen as it is.
-                this.CurrentDrawingAttributes = this.DrawingAtrributesCollection.GetNext(this.CurrentDrawingAttributes);
+                this.CurrentDrawingAttributes = this.DrawingAttributesCollection.GetNext(this.CurrentDrawingAttributes);
             } catch (ArgumentOutOfRangeException) {
                 // element was not present in collection
             }
@@ -421,7 +421,7 @@ namespace Fenbera.Applications.DrawAnywhere {
         /// </summary>
         public void PreviousPen() {
             try {
-                this.CurrentDrawingAttributes = this.DrawingAtrributesCollection.GetPrevious(this.CurrentDrawingAttributes);
+                this.CurrentDrawingAttributes = this.DrawingAttributesCollection.GetPrevious(this.CurrentDrawingAttributes);
             } catch (ArgumentOutOfRangeException) {
                 // element was not present in collection
             }
