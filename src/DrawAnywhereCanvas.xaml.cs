@@ -71,7 +71,7 @@ namespace Fenbera.Applications.DrawAnywhere {
             if (this.Layers != null) return;
             this.Layers = new Layers { OwnerDrawAnywhereCanvas = this };
             
-            List<CommandBinding> CommandBindings = new List<CommandBinding>{
+            List<CommandBinding> commandBindings = new List<CommandBinding>{
 				// this is an example how to create a new command binding inline:
 				new CommandBinding(DrawAnywhereCommands.ArrowToBeginning, // command to bind 
 					(x, ex) => this.CurrentLayer.ToArrowBeginning()),  // command handler
@@ -132,9 +132,7 @@ namespace Fenbera.Applications.DrawAnywhere {
 					}
 				})
             };
-            // The local list shadows the control's CommandBindings property, so the receiving
-            // collection has to be named with "this.".
-            CommandBindingHelper.AddCommandBindings(this.CommandBindings, CommandBindings);
+            CommandBindingHelper.AddCommandBindings(this.CommandBindings, commandBindings);
 
             // Subscribing before New() means the first layer's Add notification already creates
             // its thumbnail and puts it into layersPanel.
