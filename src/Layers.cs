@@ -38,9 +38,9 @@ namespace Fenbera.Applications.DrawAnywhere
         /// </summary>
         private static void OnCurrentLayerChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            Layers layer = (Layers)obj;
+            Layers layers = (Layers)obj;
             RoutedPropertyChangedEventArgs<Layer> currentLayerArgs = new RoutedPropertyChangedEventArgs<Layer>((Layer)args.OldValue, (Layer)args.NewValue, CurrentLayerChangedEvent);
-            layer.OnCurrentLayerChanged(currentLayerArgs);
+            layers.OnCurrentLayerChanged(currentLayerArgs);
         }   
  
         /// <summary> 
