@@ -60,15 +60,14 @@ namespace Fenbera.Applications.DrawAnywhere.StrokeFits {
             var firstPoint = pointsToFitTo[0];
             // Projecting the endpoints keeps the clean line as long as the drawn stroke while
             // laying it exactly on the regression line.
-            var firstPointDefact = closestPointInLine(firstPoint, linearResult.ToMathLine());
-            var lastPointDefact = closestPointInLine(lastPoint, linearResult.ToMathLine());
+            var firstPointOnLine = closestPointInLine(firstPoint, linearResult.ToMathLine());
+            var lastPointOnLine = closestPointInLine(lastPoint, linearResult.ToMathLine());
             // A vertical stroke makes every X equal, so ssxx is 0 and the slope and intercept
             // become NaN or infinite; the raw endpoints are kept instead.
-            if (Double.IsNaN(firstPointDefact.X) || Double.IsNaN(firstPointDefact.Y)) firstPointDefact = firstPoint;
-            if (Double.IsNaN(lastPointDefact.X) || Double.IsNaN(lastPointDefact.Y)) lastPointDefact = lastPoint;
+            if (Double.IsNaN(firstPointOnLine.X) || Double.IsNaN(firstPointOnLine.Y)) firstPointOnLine = firstPoint;
+            if (Double.IsNaN(lastPointOnLine.X) || Double.IsNaN(lastPointOnLine.Y)) lastPointOnLine = lastPoint;
 
-            Stroke converted = new Stroke(new StylusPointCollection(new[] { firstPointDefact, lastPointDefact }), stroke.DrawingAttributes);
-            return converted;
+            return new Stroke(new StylusPointCollection(new[] { firstPointOnLine, lastPointOnLine }), stroke.DrawingAttributes);
         }
 
         struct MathLine {
@@ -96,18 +95,17 @@ namespace Fenbera.Applications.DrawAnywhere.StrokeFits {
         }
 
         /// <summary>
-        /// Ordinary least squares of Y on X; meanX and meanY hold sums, not means, until the end,
-        /// which the formulas below expect.
+        /// Ordinary least squares of Y on X, from the sums of X, Y, X squared and X times Y.
         /// </summary>
         static LinearRegressionResult linearRegression(Point[] Data) {
-            double meanX = 0.0;
-            double meanY = 0.0;
+            double sumX = 0.0;
+            double sumY = 0.0;
             double sumSquare = 0.0;
             double sumOfProduct = 0.0;
             double ssxx = 0.0;
             foreach (var p in Data) {
-                meanX += p.X;
-                meanY += p.Y;
+                sumX += p.X;
+                sumY += p.Y;
                 sumSquare += (p.X * p.X);
                 sumOfProduct += (p.X * p.Y);
 
@@ -115,10 +113,10 @@ namespace Fenbera.Applications.DrawAnywhere.StrokeFits {
             // n*Sxx - (Sx)^2; zero when all X values match. Example: X = 0, 1, 2 gives 3*5 - 9 =
             // 6. Rounding leaves a tiny remainder for a shared fractional X, so that case is set
             // to zero outright.
-            ssxx = Data.All(p => p.X == Data[0].X) ? 0.0 : (Data.Length * sumSquare) - (meanX * meanX);
+            ssxx = Data.All(p => p.X == Data[0].X) ? 0.0 : (Data.Length * sumSquare) - (sumX * sumX);
             LinearRegressionResult ls = new LinearRegressionResult();
-            ls.Intercept = ((meanY * sumSquare) - (sumOfProduct * meanX)) / ssxx;
-            ls.Slope = ((Data.Length * sumOfProduct) - (meanY * meanX)) / ssxx;
+            ls.Intercept = ((sumY * sumSquare) - (sumOfProduct * sumX)) / ssxx;
+            ls.Slope = ((Data.Length * sumOfProduct) - (sumY * sumX)) / ssxx;
             return ls;
         }
     }
