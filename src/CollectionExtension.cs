@@ -9,16 +9,14 @@ namespace Fenbera.Applications.DrawAnywhere
     {
         public static double PercentOf<TSource>(this IEnumerable<TSource> enumer, Func<TSource, bool> predicate)
         {
-            var array = new List<bool>();
+            var matches = new List<bool>();
             foreach (TSource arg in enumer)
             {
-                array.Add(predicate.Invoke(arg));
+                matches.Add(predicate.Invoke(arg));
             }
             // Result is a fraction from 0 to 1: 3 matches out of 4 items gives 0.75. An empty
             // sequence makes Average throw.
-            double v = array.Average(a=>a?1:0);
-
-            return v;
+            return matches.Average(a=>a?1:0);
         }
         public static bool IsLastItem<T>(this Collection<T> obs, T item)
         {

@@ -20,8 +20,7 @@ namespace Fenbera.Applications.DrawAnywhere.Utils
             // The icon copies the stream's bytes, so the stream is closed once it is made.
             using (var stream = res.Stream)
             {
-                var s = new System.Drawing.Icon(stream);
-                return s;
+                return new Icon(stream);
             }
         }
     }
