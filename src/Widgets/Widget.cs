@@ -96,14 +96,9 @@ namespace Fenbera.Applications.DrawAnywhere.Widgets
         {
             Widget widget = (Widget)obj;
 
-            RoutedPropertyChangedEventArgs<bool> e =
-                new RoutedPropertyChangedEventArgs<bool>(
-                    (bool)args.OldValue, (bool)args.NewValue,
-                    IsSelectedChangedEvent);
-
             // The instance overload takes the new value first, then the old.
             widget.OnIsSelectedChanged(
-                new IsSelectedChangedArgs(e.NewValue, e.OldValue));
+                new IsSelectedChangedArgs((bool)args.NewValue, (bool)args.OldValue));
         }
 
         public static readonly RoutedEvent IsSelectedChangedEvent = EventManager.RegisterRoutedEvent(
@@ -120,16 +115,16 @@ namespace Fenbera.Applications.DrawAnywhere.Widgets
         // Factory method
         public static WidgetList CreateFromLayer<T>(Layer layer) where T : Widget, new()
         {
-            var x = new WidgetList();
+            var widgets = new WidgetList();
             foreach (Stroke s in layer.GetSelectedOrLastStrokes())
             {
-                x.Add(CreateFromStroke<T>(s));
+                widgets.Add(CreateFromStroke<T>(s));
                 // Each converted stroke is removed from the canvas, so the stroke is replaced by
                 // its widget.
                 layer.InkCanvasExt.Strokes.Remove(s);
             }
 
-            return x;
+            return widgets;
         }
 
         public static T CreateFromStroke<T>(Stroke stroke) where T : Widget, new()
@@ -193,8 +188,7 @@ namespace Fenbera.Applications.DrawAnywhere.Widgets
             var CreateFromLayerMethod = widgetType.GetMethod("CreateFromLayer", BindingFlags.Public | BindingFlags.Static);
             if (CreateFromLayerMethod == null)
             {
-                var BaseT = typeof(Widget);
-                var method = BaseT.GetMethod("CreateFromLayer", BindingFlags.Public | BindingFlags.Static);
+                var method = typeof(Widget).GetMethod("CreateFromLayer", BindingFlags.Public | BindingFlags.Static);
                 var generic = method.MakeGenericMethod(widgetType);
                 return (WidgetList)generic.Invoke(null, new object[] { layer });
             }
@@ -276,8 +270,6 @@ namespace Fenbera.Applications.DrawAnywhere.Widgets
             var WidgetName = WidgetType.Name;
 
             populateXmlSerializers(WidgetType);
-
-            var info = this.GetType().GetProperties();
 
             // XmlSerializer writes the surrounding element with the type's short name, so this
             // matches what WriteXml produced.
