@@ -45,11 +45,8 @@ namespace Fenbera.Applications.DrawAnywhere {
     }
 
     private static void OnIsEnabledChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args) {
-      RoutedPropertyChangedEventArgs<bool> changedArgs =
-        new RoutedPropertyChangedEventArgs<bool>((bool)args.OldValue, (bool)args.NewValue, IsEnabledChangedEvent);
-
       // Only true registers; false changes nothing here.
-      if (changedArgs.NewValue)
+      if ((bool)args.NewValue)
         RegisterHandlers();
     }
 
