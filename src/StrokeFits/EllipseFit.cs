@@ -93,13 +93,13 @@ namespace Fenbera.Applications.DrawAnywhere.StrokeFits {
                 spots[j - 1] = new LineGeometry(innerEdgePoint, outerEdgePoint);
                 if (debug) {
                     var col = layer.InkCanvasExt.Children;
-                    var e = new System.Windows.Shapes.Polyline {
+                    var polyline = new System.Windows.Shapes.Polyline {
                         Stroke = Brushes.Blue,
                         StrokeThickness = 3
                     };
-                    e.Points.Add(innerEdgePoint);
-                    e.Points.Add(outerEdgePoint);
-                    col.Add(e);
+                    polyline.Points.Add(innerEdgePoint);
+                    polyline.Points.Add(outerEdgePoint);
+                    col.Add(polyline);
                 }
             }
             return spots;
@@ -122,13 +122,13 @@ namespace Fenbera.Applications.DrawAnywhere.StrokeFits {
         /// <param name="brush">The brush</param>
         void DebugEllipseFromRect(Rect inner, Brush brush) {
             var col = layer.InkCanvasExt.Children;
-            var hi = new System.Windows.Shapes.Ellipse() {
+            var ellipse = new System.Windows.Shapes.Ellipse() {
                 Fill = brush,
                 Width = inner.Width,
                 Height = inner.Height,
                 Margin = new Thickness(inner.Left, inner.Top, 0, 0)
             };
-            col.Add(hi);
+            col.Add(ellipse);
         }
     }
 }
